@@ -103,9 +103,9 @@ namespace SprintMomentumMobFix
         /// GroundMomentumPatch Prefix/Postfix(__instance) - only let Sprint Momentum
         /// touch the physics of players.
         /// </summary>
-        private static bool SkipUnlessPlayerPhysics(EntityBehaviorControlledPhysics __instance)
+        private static bool SkipUnlessPlayerPhysics(EntityBehaviorControlledPhysics __0)
         {
-            return __instance?.entity is EntityPlayer;
+            return __0?.entity is EntityPlayer;
         }
 
         /// <summary>
@@ -113,11 +113,11 @@ namespace SprintMomentumMobFix
         /// the animation manager and skip unless it's an EntityPlayer. If the entity
         /// cannot be determined, the original runs.
         /// </summary>
-        private static bool SkipUnlessPlayerAnim(object __instance)
+        private static bool SkipUnlessPlayerAnim(object __0)
         {
-            if (__instance == null) return true;
+            if (__0 == null) return true;
 
-            Entity entity = GetEntityFromAnimationManager(__instance);
+            Entity entity = GetEntityFromAnimationManager(__0);
             if (entity == null) return true;
             return entity is EntityPlayer;
         }

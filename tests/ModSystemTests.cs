@@ -30,14 +30,46 @@ namespace SprintMomentumMobFix.Tests
             return output.ToString();
         }
 
-        private static EntityBehaviorControlledPhysics Physics(Entity entity) => new EntityBehaviorControlledPhysics { entity = entity };
+        private static void GroundMomentum(Entity entity)
+        {
+            var physics = new EntityBehaviorControlledPhysics { entity = entity };
+            GroundMomentumPatch.Prefix(physics);
+            GroundMomentumPatch.Postfix(physics);
+        }
+
+        [Fact]
+        public void GroundMomentumRunsForPlayersOnly()
+        {
+            var modSystem = StartedModSystem();
+            string player = SprintMomentumLines(() => GroundMomentum(new EntityPlayer()));
+            string mob = SprintMomentumLines(() => GroundMomentum(new Entity()));
+            modSystem.Dispose();
+
+            Assert.Contains("[SprintMomentum] ground momentum saved for EntityPlayer", player);
+            Assert.Contains("[SprintMomentum] ground momentum applied to EntityPlayer", player);
+            Assert.Equal("", mob);
+        }
+
+        [Fact]
+        public void WalkSprintEaseRunsForPlayersAndUnknownEntitiesButNotMobs()
+        {
+            var modSystem = StartedModSystem();
+            string player = SprintMomentumLines(() => WalkSprintEaseOverridePatch.Prefix(new AnimationManager { entity = new EntityPlayer() }));
+            string mob = SprintMomentumLines(() => WalkSprintEaseOverridePatch.Prefix(new AnimationManager { entity = new Entity() }));
+            string unknown = SprintMomentumLines(() => WalkSprintEaseOverridePatch.Prefix(new AnimationManager()));
+            modSystem.Dispose();
+
+            Assert.Contains("[SprintMomentum] walk/sprint ease applied to EntityPlayer", player);
+            Assert.Equal("", mob);
+            Assert.Contains("[SprintMomentum] walk/sprint ease applied to ", unknown);
+        }
 
         [Fact]
         public void DisposeLetsGroundMomentumActOnMobsAgain()
         {
             StartedModSystem().Dispose();
 
-            string lines = SprintMomentumLines(() => GroundMomentumPatch.Prefix(Physics(new Entity())));
+            string lines = SprintMomentumLines(() => GroundMomentum(new Entity()));
 
             Assert.Contains("[SprintMomentum] ground momentum saved for Entity", lines);
         }
