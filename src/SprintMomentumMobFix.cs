@@ -39,10 +39,10 @@ namespace SprintMomentumMobFix
 
             // Make sure Sprint Momentum's patch classes actually exist before we
             // try to patch them; resolve them by full type name.
-            Type patchSourceType = AccessTools.TypeByName("SprintMomentum.GroundMomentumPatch");
+            Type groundPatchSourceType = AccessTools.TypeByName("SprintMomentum.GroundMomentumPatch");
             Type easePatchSourceType = AccessTools.TypeByName("SprintMomentum.WalkSprintEaseOverridePatch");
 
-            if (patchSourceType == null && easePatchSourceType == null)
+            if (groundPatchSourceType == null && easePatchSourceType == null)
             {
                 api.Logger.Warning("[SprintMomentumMobFix] Could not find SprintMomentum's patch classes. " +
                                    "Make sure the 'sprintmomentum' mod is installed and loads before this mod. No patches applied.");
@@ -53,12 +53,12 @@ namespace SprintMomentumMobFix
 
             // ---- (1) Ground momentum in the physics tick ----
             // Guard it with our own prefix so only players are affected by it.
-            if (patchSourceType != null)
+            if (groundPatchSourceType != null)
             {
-                PatchIfExists(api, patchSourceType,
+                PatchIfExists(api, groundPatchSourceType,
                     methodName: "Prefix",
                     guardMethodName: nameof(SkipUnlessPlayerPhysics));
-                PatchIfExists(api, patchSourceType,
+                PatchIfExists(api, groundPatchSourceType,
                     methodName: "Postfix",
                     guardMethodName: nameof(SkipUnlessPlayerPhysics));
             }
